@@ -29,6 +29,11 @@ namespace MelvoDex.Utility
             eNotOverlap = 1, ePartOverlap, e1Cover2, e2Cover1, eOverlap, eConnected
         };
 
+        /// <summary>
+        /// 距离容差
+        /// </summary>
+        public const double distEpsl = 0.000001;
+
         public MathUtil()
         {
         }
