@@ -66,7 +66,16 @@ namespace RevitHost
             IExternalCommand command = CreateCommand(args[0]);
             Console.WriteLine($"Running {command.GetType().FullName} in view {uidoc.ActiveView.Name}");
             string message = "";
-            Result result = command.Execute(new ExternalCommandData(uiApplication), ref message, new ElementSet());
+            Result result;
+            try
+            {
+                result = command.Execute(new ExternalCommandData(uiApplication), ref message, new ElementSet());
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine($"The command failed: {e.GetType().Name}: {e.Message}");
+                return 1;
+            }
 
             Console.WriteLine($"Result: {result}");
             Console.WriteLine($"Message: {message}");
