@@ -18,7 +18,7 @@ namespace MelvoDex.Utility
         {
             try
             {
-                return JsonConvert.DeserializeObject<T>(File.ReadAllText(settingFile));
+                return JsonConvert.DeserializeObject<T>(File.ReadAllText(settingFile)) ?? Activator.CreateInstance<T>();
             }
             catch (Exception)
             {

@@ -21,6 +21,8 @@ namespace MelvoDex.Tests
                 File.WriteAllText(file, "{\"TopOffset\":\"300\",\"ShowSectionBox\":true,");
                 Partial3DViewSettings bad = JsonSettings.JsonDeserialize<Partial3DViewSettings>(file);
                 Assert.True(bad != null && bad.TopOffset == null && !bad.ShowSectionBox);
+                File.WriteAllText(file, "");
+                Assert.NotNull(JsonSettings.JsonDeserialize<Partial3DViewSettings>(file));
 
                 File.SetAttributes(file, FileAttributes.ReadOnly);
                 JsonSettings.JsonSerialize(file, new Partial3DViewSettings { TopOffset = "-300" });
