@@ -117,8 +117,13 @@ namespace MelvoDex
                             bSet = m_parameter.Set(m_paraValue);
                             break;
                         case StorageType.Double:
-                        case StorageType.ElementId:
                             bSet = m_parameter.SetValueString(m_paraValue);
+                            break;
+                        case StorageType.ElementId:
+                            // SetValueString只用于数值参数：按显示的名称，在当前值的同类元素中取
+                            Element current = doc.GetElement(m_parameter.AsElementId());
+                            Element named = current == null ? null : new FilteredElementCollector(doc).OfClass(current.GetType()).FirstOrDefault(e => e.Name == m_paraValue);
+                            bSet = named != null && m_parameter.Set(named.Id);
                             break;
                         case StorageType.Integer:
                             if (ParameterType.YesNo == m_parameter.Definition.ParameterType)

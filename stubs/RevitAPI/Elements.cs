@@ -422,7 +422,7 @@ namespace Autodesk.Revit.DB
         public bool Set(double number) => StorageType == StorageType.Double && Write(number);
         public bool Set(ElementId id) => StorageType == StorageType.ElementId && Write(id);
 
-        /// <summary>Parses a number typed in display units, or for an id either a number or the name of an element.</summary>
+        /// <summary>Parses a number typed in display units; refuses id parameters, as Revit's applies to value types only.</summary>
         public bool SetValueString(string valueString)
         {
             bool isNumber = double.TryParse(valueString, NumberStyles.Float, CultureInfo.InvariantCulture, out double number);
@@ -433,10 +433,7 @@ namespace Autodesk.Revit.DB
                 case StorageType.Integer:
                     return int.TryParse(valueString, out int integer) && Write(integer);
                 case StorageType.ElementId:
-                    if (int.TryParse(valueString, out int id))
-                        return Write(new ElementId(id));
-                    Element named = Element.Document.Elements.FirstOrDefault(e => e.Name == valueString);
-                    return named != null && Write(named.Id);
+                    return false;
                 default:
                     return Set(valueString);
             }

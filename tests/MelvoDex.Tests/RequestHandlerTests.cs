@@ -66,6 +66,7 @@ namespace MelvoDex.Tests
                 count = type.AddParameter("数量", StorageType.Integer, ParameterType.Integer, BuiltInParameterGroup.PG_DATA);
                 flag = type.AddParameter("外墙", StorageType.Integer, ParameterType.YesNo, BuiltInParameterGroup.PG_DATA);
                 level = type.AddParameter("标高", StorageType.ElementId, ParameterType.Invalid, BuiltInParameterGroup.PG_CONSTRAINTS);
+                level.Set(model.Levels[0].Id);
                 area = type.AddParameter("面积", StorageType.Double, ParameterType.Area, BuiltInParameterGroup.PG_DIMENSIONS, true);
             });
             var typed = new[] { (text, "混凝土墙"), (width, "250"), (count, "3"), (flag, "True"), (level, "2F") };
@@ -79,11 +80,14 @@ namespace MelvoDex.Tests
 
             Raise(RequestId.SetParameter, () => handler.getParaAndValue(ref width, "abc"));
             Raise(RequestId.SetParameter, () => handler.getParaAndValue(ref area, "10"));
+            Raise(RequestId.SetParameter, () => handler.getParaAndValue(ref level, "4F"));
 
             Assert.Equal("250", Util.GetParamVal(model.Doc, width));
             Assert.Equal("0", Util.GetParamVal(model.Doc, area));
+            Assert.Equal("2F", Util.GetParamVal(model.Doc, level));
             Assert.Equal("示例族库: 参数“宽度”不能设置为“abc”" + Environment.NewLine
-                + "示例族库: 参数“面积”不能设置为“10”" + Environment.NewLine, output.ToString());
+                + "示例族库: 参数“面积”不能设置为“10”" + Environment.NewLine
+                + "示例族库: 参数“标高”不能设置为“4F”" + Environment.NewLine, output.ToString());
         }
 
         [Fact]
