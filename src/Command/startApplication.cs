@@ -27,8 +27,7 @@ namespace MelvoDex.Command
             FamilyManUserCtrl familyPane = new FamilyManUserCtrl(handler, exEvent);
             application.RegisterDockablePane(m_familyPaneId, "示例族库", familyPane);
             handler.AddRecentFamilySym = familyPane.addRecentFamilySym;
-            // 打开文档或切换视图时刷新项目族
-            application.ControlledApplication.DocumentOpened += (sender, e) => familyPane.autoLoadTree(e.Document, 0);
+            // 切换视图时刷新项目族（打开文档后Revit也会激活它的视图）
             application.ViewActivated += (sender, e) => familyPane.autoLoadTree(e.Document, 0);
             return Result.Succeeded;
         }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Events;
 
 namespace Autodesk.Revit.ApplicationServices
 {
@@ -20,8 +19,6 @@ namespace Autodesk.Revit.ApplicationServices
         }
 
         public string VersionNumber => "2020";
-
-        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
 
         /// <summary>Host side (the stand-in's own, not Revit's): a new empty project, made the active document.</summary>
         public Document NewProjectDocument(string title)
@@ -47,31 +44,16 @@ namespace Autodesk.Revit.ApplicationServices
             var document = new Document(this, System.IO.Path.GetFileNameWithoutExtension(path), path, path.EndsWith(".rfa", StringComparison.OrdinalIgnoreCase));
             Documents.Add(document);
             ActiveDocument = document;
-            DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(document));
             return document;
-        }
-    }
-
-    public class ControlledApplication
-    {
-        private readonly Application application;
-
-        internal ControlledApplication(Application application) { this.application = application; }
-
-        public event EventHandler<DocumentOpenedEventArgs> DocumentOpened
-        {
-            add => application.DocumentOpened += value;
-            remove => application.DocumentOpened -= value;
         }
     }
 }
 
 namespace Autodesk.Revit.DB.Events
 {
+    /// <summary>Nothing raises it here; kept as the namespace's one type, so that ViewSectionBoxAdd's using of it resolves.</summary>
     public class DocumentOpenedEventArgs : EventArgs
     {
-        internal DocumentOpenedEventArgs(Document document) { Document = document; }
-        public Document Document { get; }
     }
 }
 

@@ -107,10 +107,7 @@ namespace Autodesk.Revit.UI
         public UIControlledApplication(UIApplication application)
         {
             this.application = application;
-            ControlledApplication = new ControlledApplication(application.Application);
         }
-
-        public ControlledApplication ControlledApplication { get; }
 
         public event EventHandler<ViewActivatedEventArgs> ViewActivated
         {
