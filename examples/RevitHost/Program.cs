@@ -40,9 +40,19 @@ namespace RevitHost
                 options[args[i]] = args[i] == "--accept" ? "" : args[++i];
 
             var application = new Application();
+            var uiApplication = new UIApplication(application);
+            // Revit starts the manifest's application class first; under Mono its WPF pane can't load.
+            var addInApplication = (IExternalApplication)CreateAddIn("Application", null);
+            try
+            {
+                addInApplication.OnStartup(new UIControlledApplication(uiApplication));
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine($"The application {addInApplication.GetType().FullName} did not start: {e.GetType().Name}: {e.Message}");
+            }
             Document doc = application.NewProjectDocument("示例项目");
             RevitLinkInstance link = BuildModel(application, doc);
-            var uiApplication = new UIApplication(application);
             UIDocument uidoc = uiApplication.ActiveUIDocument;
             PrintModel(doc, link);
 
@@ -63,7 +73,7 @@ namespace RevitHost
             if (options.ContainsKey("--accept"))
                 System.Windows.Forms.Application.Idle += AcceptDialog;
 
-            IExternalCommand command = CreateCommand(args[0]);
+            var command = (IExternalCommand)CreateAddIn("Command", args[0]);
             Console.WriteLine($"Running {command.GetType().FullName} in view {uidoc.ActiveView.Name}");
             string message = "";
             Result result;
@@ -90,14 +100,14 @@ namespace RevitHost
             return 0;
         }
 
-        /// <summary>Creates the command the way Revit does: from the assembly and class that the manifest names.</summary>
-        private static IExternalCommand CreateCommand(string name)
+        /// <summary>Creates an add-in class the way Revit does: from the assembly and class that the manifest's entry of that type names (any name when null).</summary>
+        private static object CreateAddIn(string type, string name)
         {
             string folder = Path.GetDirectoryName(typeof(Program).Assembly.Location);
             XElement addIn = XDocument.Load(Path.Combine(folder, "MelvoDex.addin")).Root.Elements("AddIn")
-                .First(a => (string)a.Attribute("Type") == "Command" && ((string)a.Element("FullClassName") == name || ((string)a.Element("FullClassName")).EndsWith("." + name)));
+                .First(a => (string)a.Attribute("Type") == type && (name == null || (string)a.Element("FullClassName") == name || ((string)a.Element("FullClassName")).EndsWith("." + name)));
             Assembly assembly = Assembly.LoadFrom(Path.Combine(folder, (string)addIn.Element("Assembly")));
-            return (IExternalCommand)assembly.CreateInstance((string)addIn.Element("FullClassName"));
+            return assembly.CreateInstance((string)addIn.Element("FullClassName"));
         }
 
         /// <summary>Levels 1F, 2F and 3F with a floor plan each, a 3D view, a few elements, a section box and a linked model moved by a transform.</summary>
