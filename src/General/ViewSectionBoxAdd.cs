@@ -86,6 +86,7 @@ namespace MelvoDex.General
             {
                 if (sectionBoxSize.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
+                    sectionBoxSize.Dispose();
                     return false;
                 }
             }
@@ -110,6 +111,7 @@ namespace MelvoDex.General
                     if (targetView == null)
                     {
                         transaction.RollBack();
+                        sectionBoxSize.Dispose();
                         return false;
                     }
                     // A rejected name is ignored, so the view keeps its default name and is still
@@ -155,6 +157,7 @@ namespace MelvoDex.General
                 transaction.Commit();
             }
             elementView.method_3();
+            sectionBoxSize.Dispose();
             return true;
         }
 

@@ -106,6 +106,8 @@ namespace MelvoDex.Tests
                     messages.AddRange(Messages(() => Find<Button>(form, "btnOk").PerformClick()));
                     open.Add(form.Visible && form.DialogResult == DialogResult.None);
                 };
+                Find<TextBox>(form, "tbTopOffset").Text = "-3000";
+                ok(); // current floor 1F, top pulled down from 2F by 3000 mm: at the bottom
                 Find<RadioButton>(form, "radioBtnSelectMultiFloors").Checked = true;
                 Find<ComboBox>(form, "cmbBoxSelTopFloor").SelectedIndex = 0;
                 Find<ComboBox>(form, "cmbBoxSelBottomFloor").SelectedIndex = 2;
@@ -114,17 +116,20 @@ namespace MelvoDex.Tests
                 Find<ComboBox>(form, "cmbBoxSelBottomFloor").SelectedIndex = 1;
                 Find<TextBox>(form, "tbTopOffset").Text = "-3000";
                 ok(); // 2F alone, top pulled down to 3000 mm: at the bottom
-                Find<TextBox>(form, "tbBottomOffset").Text = "1.5";
-                bool valid = true;
-                messages.AddRange(Messages(() => valid = form.ValidateChildren()));
-                open.Add(valid);
+                foreach (string text in new[] { "1.5", "99999999999" })
+                {
+                    Find<TextBox>(form, "tbBottomOffset").Text = text;
+                    bool valid = true;
+                    messages.AddRange(Messages(() => valid = form.ValidateChildren()));
+                    open.Add(valid);
+                }
                 Find<TextBox>(form, "tbBottomOffset").Text = "0";
                 Find<TextBox>(form, "tbTopOffset").Text = "-2999";
                 ok(); // 1 mm high
             });
 
-            Assert.Equal(new[] { "选择的顶部楼层低于底部楼层。", "顶标高不能小于或者等于底标高。", "请输入一个整数。" }, messages);
-            Assert.Equal(new[] { true, true, false, false }, open);
+            Assert.Equal(new[] { "顶标高不能小于或者等于底标高。", "选择的顶部楼层低于底部楼层。", "顶标高不能小于或者等于底标高。", "请输入一个整数。", "请输入一个整数。" }, messages);
+            Assert.Equal(new[] { true, true, true, false, false, false }, open);
             Assert.Equal(DialogResult.OK, result);
             Partial3DViewSettings saved = JsonSettings.JsonDeserialize<Partial3DViewSettings>(PathUtil.GetPartial3DViewSettingsPath());
             Assert.True(saved.SelectMultiFloorsChecked);

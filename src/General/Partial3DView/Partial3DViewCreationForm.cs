@@ -433,6 +433,7 @@ namespace MelvoDex.General.Partial3DView
                 // SelectedIndex to -1 clears the selection.
                 int index = m_SortedlevelList.FindIndex(s => s.Id.IntegerValue == currentLevel.Id.IntegerValue);
                 cmbBoxSelTopFloor.SelectedIndex = index;
+                cmbBoxSelTopFloor.Enabled = false;
                 lbSelBottomFloor.Visible = false;
                 cmbBoxSelBottomFloor.Visible = false;
                 tbTopOffset.Text = "0";
@@ -467,13 +468,13 @@ namespace MelvoDex.General.Partial3DView
 
         private void Partial3DViewForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Only the multi-floor mode is checked, because the other modes derive the top from
-            // the next level up or a fixed height.
-            if (this.DialogResult == DialogResult.OK && radioBtnSelectMultiFloors.Checked)
+            // The floor order is checked in the multi-floor mode only, because the other modes
+            // derive the top from the next level up or a fixed height; the heights in every mode.
+            if (this.DialogResult == DialogResult.OK)
             {
                 // The list is sorted by elevation, so a lower index means a lower level; the top
                 // must not sit below the bottom.
-                if (cmbBoxSelTopFloor.SelectedIndex < cmbBoxSelBottomFloor.SelectedIndex)
+                if (radioBtnSelectMultiFloors.Checked && cmbBoxSelTopFloor.SelectedIndex < cmbBoxSelBottomFloor.SelectedIndex)
                 {
                     MessageBox.Show("选择的顶部楼层低于底部楼层。");
                     e.Cancel = true;
@@ -578,11 +579,10 @@ namespace MelvoDex.General.Partial3DView
         {
             try
             {
-                // Only FormatException is caught; text too large for an int throws
-                // OverflowException, which this handler does not catch.
+                // Text too large for an int throws OverflowException, which gets the same message.
                 int.Parse(tbBottomOffset.Text);
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 MessageBox.Show("请输入一个整数。");
                 e.Cancel = true;
@@ -595,7 +595,7 @@ namespace MelvoDex.General.Partial3DView
             {
                 int.Parse(tbTopOffset.Text);
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 MessageBox.Show("请输入一个整数。");
                 e.Cancel = true;
