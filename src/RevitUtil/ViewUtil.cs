@@ -24,9 +24,12 @@ namespace MelvoDex.RevitUtil
             ViewFamilyType draftingType = collector.Cast<ViewFamilyType>().First<ViewFamilyType>(vft => vft.ViewFamily == ViewFamily.Drafting);
             // create your new view
             ViewDrafting vd = ViewDrafting.Create(doc, draftingType.Id);
-            // A fixed name is used, so a second call in the same document can fail, because view
-            // names must be unique.
-            vd.ViewName = "MyViewDrafting";
+            // View names must be unique, so a name already taken gets the next free number, e.g.
+            // MyViewDrafting1 on the second call.
+            string name = "MyViewDrafting";
+            for (int i = 1; new FilteredElementCollector(doc).OfClass(typeof(View)).Any(v => v != vd && v.Name == name); i++)
+                name = "MyViewDrafting" + i;
+            vd.ViewName = name;
             return vd;
         }
 

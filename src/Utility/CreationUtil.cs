@@ -159,7 +159,10 @@ namespace MelvoDex.Utility
                 XYZ xyz3 = new XYZ(direction.X, direction.Y, 0.0);
                 // The up vector comes from turning the horizontal part of the direction by a
                 // quarter turn about Z and then turning the direction a quarter turn about that
-                // axis. A purely vertical direction leaves a zero horizontal part.
+                // axis. A purely vertical direction has no horizontal part, so Y is taken, which
+                // puts up along Y when looking straight down.
+                if (xyz3.IsZeroLength())
+                    xyz3 = XYZ.BasisY;
                 xyz3 = MathUtil.RotateVectorAlongZAxis(xyz3, -1.5707963267948966);
                 XYZ upDirection = MathUtil.RotateVectorAboutOrigin(direction, 1.5707963267948966, xyz3);
                 ViewOrientation3D orientation = new ViewOrientation3D(eyePosition, upDirection, direction);

@@ -207,6 +207,7 @@ namespace MelvoDex.Utility
                 if (node == null)
                 {
                     CreateTempXmlFile(FileName);
+                    document.Load(FileName);
                     node = document.SelectSingleNode("临时数据");
                 }
                 bool flag = false;
@@ -225,8 +226,8 @@ namespace MelvoDex.Utility
                     {
                         node.AppendChild(document.CreateTextNode(""));
                         element.SetAttribute(str2, "");
-                        node.AppendChild(element);
                     }
+                    node.AppendChild(element);
                     document.AppendChild(node);
                     document.Save(FileName);
                     // Reloading after save makes the values below be written onto the stored node.

@@ -264,7 +264,8 @@ namespace MelvoDex.Utility
             // this loop rather than added separately.
             for (int i = 0; i < divNum; i++)
             {
-                double dSplitPos = divLen * (i + 1);
+                // Rounding must not push the last position past the chain's end.
+                double dSplitPos = Math.Min(divLen * (i + 1), totalLen);
                 double distToDivCurveEnd0 = 0;
                 // 得到第i个分割点的曲线在curveChain里面的索引以及这个分割点到该曲线起点的距离
                 int divCrvIndex = FindDivideCurveBySplitPosition(curveChain, dSplitPos, out distToDivCurveEnd0);
@@ -311,7 +312,12 @@ namespace MelvoDex.Utility
             }
 
             Plane thePlane = null;
-            if (!MathUtil.HasCommonPlane(curveList, out thePlane)) return; //预设条件
+            if (!MathUtil.HasCommonPlane(curveList, out thePlane)) //预设条件
+            {
+                if (tx != null)
+                    tx.RollBack();
+                return;
+            }
 
             Curve head = curveList[0];
             XYZ norm = thePlane.Normal;
@@ -343,8 +349,12 @@ namespace MelvoDex.Utility
             double maxEnd = curve.GetEndParameter(1);
             Curve myCurve = curve.Clone();
             // The clone is extended far both ways so intersections beyond the original ends are
-            // found. Parameters on it stay comparable to the original curve's.
-            myCurve.MakeBound(-1000000000, 1000000000);
+            // found; an arc's parameters are angles, so it becomes the full circle. Parameters on
+            // it stay comparable to the original curve's.
+            if (myCurve is Arc)
+                myCurve.MakeBound(0, 2 * Math.PI);
+            else
+                myCurve.MakeBound(-1000000000, 1000000000);
             // use simple iteration to find the nearest intersection beside the curve
             foreach (Curve targetCurve in boundaries)
             {
@@ -352,10 +362,11 @@ namespace MelvoDex.Utility
                 {
                     // update the minE or maxE parameter
                     double intParam = myCurve.Project(pnt).Parameter;
-                    // The range only grows, so the nearest hits are not chosen; the curve reaches
-                    // the farthest intersection found on each side.
-                    mineEnd = Math.Min(mineEnd, intParam);
-                    maxEnd = Math.Max(maxEnd, intParam);
+                    // The range only grows, to the nearest intersection found beyond each end.
+                    if (intParam < curve.GetEndParameter(0) && (mineEnd == curve.GetEndParameter(0) || intParam > mineEnd))
+                        mineEnd = intParam;
+                    if (intParam > curve.GetEndParameter(1) && (maxEnd == curve.GetEndParameter(1) || intParam < maxEnd))
+                        maxEnd = intParam;
                 }
             }
             curve.MakeBound(mineEnd, maxEnd);
@@ -588,7 +599,7 @@ namespace MelvoDex.Utility
 
                 // The direction is rotated a quarter turn about Z to make a probe line across the
                 // curve through the given point's X and Y, at the line's start height.
-                XYZ dir_test = MathUtil.RotatePointAlongAxis(line_dir1, XYZ.BasisZ, ptLinkS1, Math.PI / 2);//垂直于line的方向，过ptS
+                XYZ dir_test = MathUtil.RotateVectorAlongAxis(line_dir1, XYZ.BasisZ, ptLinkS1, Math.PI / 2);//垂直于line的方向，过ptS
                 XYZ ptTestS1 = new XYZ(ptGive.X, ptGive.Y, ptLinkS1.Z);
                 Line line_test = Line.CreateBound(ptTestS1 - dir_test, ptTestS1 + dir_test);
                 if (!extend)//不延长
@@ -830,13 +841,13 @@ namespace MelvoDex.Utility
             bool AtEnd = false;
             double p0 = curve.GetEndParameter(0);
             double p1 = curve.GetEndParameter(1);
-            // Asks Evaluate for a normalized parameter when either end parameter is 1, otherwise a
-            // raw parameter.
+            // Asks Evaluate for the normalized middle, 0.5, when either end parameter is 1,
+            // otherwise for the raw middle parameter.
             if (p0 < 1 + 0.000001 && p0 > 1 - 0.000001 || p1 < 1 + 0.000001 && p1 > 1 - 0.000001)
             {
                 AtEnd = true;
             }
-            return curve.Evaluate(0.5 * (p0 + p1), AtEnd);
+            return curve.Evaluate(AtEnd ? 0.5 : 0.5 * (p0 + p1), AtEnd);
         }
 
         public static XYZ GetMidPoint(XYZ ptStart, XYZ ptEnd)
@@ -970,7 +981,7 @@ namespace MelvoDex.Utility
             XYZ vSP = arc.GetEndPoint(0) - arc.Center;
             if (!MathUtil.IsClockwise(arc))
             {
-                dAngle = vTest.AngleOnPlaneTo(vSP, XYZ.BasisZ);
+                dAngle = vSP.AngleOnPlaneTo(vTest, XYZ.BasisZ);
             }
             else
             {
@@ -983,9 +994,9 @@ namespace MelvoDex.Utility
                 dAngle = 0;
             }
 
-            // Returns a ratio of the swept angle to the parameter span, not a parameter, except at
-            // the two endpoints, where the actual end parameter is returned.
-            return dAngle / totalAngle;
+            // An arc's parameter is its angle, so the swept angle is added to the start parameter,
+            // as at the two endpoints, where the actual end parameter is returned.
+            return arc.GetEndParameter(0) + dAngle;
         }
 
         public static double GetParamAtPoint1(Arc arc, XYZ ptOnArc)
@@ -1009,8 +1020,8 @@ namespace MelvoDex.Utility
 
             if (!MathUtil.IsClockwise(arc))
             {
-                dAngle = vTest.AngleOnPlaneTo(vSP, XYZ.BasisZ);
-                totalAngle = vEP.AngleOnPlaneTo(vSP, XYZ.BasisZ);
+                dAngle = vSP.AngleOnPlaneTo(vTest, XYZ.BasisZ);
+                totalAngle = vSP.AngleOnPlaneTo(vEP, XYZ.BasisZ);
             }
             else
             {
@@ -1408,9 +1419,8 @@ namespace MelvoDex.Utility
                 }
             } while (iMarkIndex < iSize - 1);
 
-            // This also returns true for an open chain in which every curve links end to start.
-            // The last curve's end is never compared with the first curve's start.
-            return (newCurveList.Count == oldCurveList.Count);
+            // The last curve's end must meet the first curve's start, so an open chain is not a loop.
+            return (newCurveList.Count == oldCurveList.Count) && newCurveList.Last().GetEndPoint(1).IsAlmostEqualTo(newCurveList[0].GetEndPoint(0));
         }
 
         public static bool IsCurvesConnected(Curve curve1, Curve curve2)
@@ -1551,16 +1561,15 @@ namespace MelvoDex.Utility
                     }
                 }
 
-                // Start meeting end and end meeting start describes the same span walked the other
-                // way, so it counts as full overlap. This makes the eConnected check below
-                // unreachable for those angles.
+                // Start meeting end and end meeting start: both arcs run anticlockwise, so the
+                // second is the rest of the circle, joined to the first at both ends.
                 if (IsEqual(dSAngle1, dEAngle2) || IsEqual(Math.Abs(dSAngle1 - dEAngle2), 2 * Math.PI))
                 {
                     if (IsEqual(Math.Abs(dEAngle1 - dSAngle2), 2 * Math.PI) || IsEqual(dEAngle1, dSAngle2))
                     {
                         ptS = ptS1;
                         ptE = ptE1;
-                        return OverlapType.eOverlap;
+                        return OverlapType.eConnected;
                     }
                 }
 
@@ -1574,14 +1583,14 @@ namespace MelvoDex.Utility
                 {
                     ptS = ptS2;
                     ptE = ptE2;
-                    return OverlapType.e2Cover1;
+                    return OverlapType.e1Cover2;
                 }
 
                 if (IsCoverAngle(dSAngle2, dEAngle2, dSAngle1) && IsCoverAngle(dSAngle2, dEAngle2, dEAngle1))
                 {
                     ptS = ptS1;
                     ptE = ptE1;
-                    return OverlapType.e1Cover2;
+                    return OverlapType.e2Cover1;
                 }
 
                 // 部分重合
@@ -1841,11 +1850,10 @@ namespace MelvoDex.Utility
                                         for (j = 0; j < curveSecList.Count; j++)
                                         {
                                             XYZ vSec = curveSecList[j].GetEndPoint(1) - curveSecList[j].GetEndPoint(0);
-                                            // This relies on GetSortedPoints returning one more
-                                            // point than there are curves, which holds only when
-                                            // every chain point is distinct and the points follow
-                                            // chain order.
-                                            XYZ vRef = arPts[j + 1] - arPts[j];
+                                            // GetSortedPoints gives one more point than there are
+                                            // curves for an open chain and as many for a closed
+                                            // loop, whose last curve runs back to the first point.
+                                            XYZ vRef = arPts[(j + 1) % arPts.Count] - arPts[j];
                                             if (vSec.DotProduct(vRef) < 0)
                                             {
                                                 curveSecList[j] = ReverseCurve(curveSecList[j]);
@@ -1908,7 +1916,7 @@ namespace MelvoDex.Utility
                 for (int j = 0; j < curveSecList.Count; j++)
                 {
                     XYZ vSec = curveSecList[j].GetEndPoint(1) - curveSecList[j].GetEndPoint(0);
-                    XYZ vRef = arPts[j + 1] - arPts[j];
+                    XYZ vRef = arPts[(j + 1) % arPts.Count] - arPts[j];
                     if (vSec.DotProduct(vRef) < 0)
                     {
                         curveSecList[j] = ReverseCurve(curveSecList[j]);
@@ -2085,9 +2093,7 @@ namespace MelvoDex.Utility
             // Z is taken from the Center passed in, or 0 when it is null, because the shoelace
             // sums only use X and Y.
             double z = (Center == null) ? 0 : Center.Z;
-            // The centroid X and Y are truncated to whole numbers by the int casts, so the result
-            // is snapped toward zero; for example, a computed 2.7 becomes 2 and -2.7 becomes -2.
-            XYZ center = new XYZ((int)(Cx / (3 * A)), (int)(Cy / (3 * A)), z);
+            XYZ center = new XYZ(Cx / (3 * A), Cy / (3 * A), z);
             Center = center;
             length = tmp_len;
             // The sign of the signed area depends on vertex order (negative for clockwise), and it

@@ -93,8 +93,9 @@ namespace MelvoDex.Utility
                 case DisplayUnitType.DUT_DECIMAL_INCHES:                        //小数英寸
                     return 12;
                 case DisplayUnitType.DUT_ACRES:                                 //英亩
+                    return 1 / 43560.0;
                 case DisplayUnitType.DUT_HECTARES:                              //公顷
-                    return 1;
+                    return 9.290304e-06;
                 case DisplayUnitType.DUT_METERS_CENTIMETERS:                    //米和厘米
                     return 0.3048;
                 case DisplayUnitType.DUT_MEGAPASCALS:                           //兆帕

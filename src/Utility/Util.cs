@@ -86,9 +86,8 @@ namespace MelvoDex.Utility
             return false;
         }
         /// <summary>
-        /// Returns true when the id is in the structure set. It is close to getStruFilterList but
-        /// not identical: the last raw id here is -2001327, while the filter list and
-        /// GetFamilyCateIndex use -2001354.
+        /// Returns true when the id is in the structure set, the same as getStruFilterList and the
+        /// second branch of GetFamilyCateIndex.
         /// </summary>
         public static bool bStruFamily(int iIndex)
         {
@@ -103,7 +102,7 @@ namespace MelvoDex.Utility
                 || iIndex == (int)BuiltInCategory.OST_StructuralFoundation
                 || iIndex == (int)BuiltInCategory.OST_StructuralFraming
                 || iIndex == (int)BuiltInCategory.OST_Walls
-                || iIndex == -2001327)
+                || iIndex == -2001354)
             {
                 return true;
             }
@@ -1109,17 +1108,17 @@ namespace MelvoDex.Utility
               SaveAsOptions opt = new SaveAsOptions();
               // An existing file of the same name is replaced without any prompt.
               opt.OverwriteExistingFile = true;
-              // The flag is cleared only around SaveAs. If SaveAs throws, the catch rethrows
-              // before the flag is set back to true, so it stays false after a failed save.
+              // The flag is cleared only around SaveAs; a failed save sets it back in the catch.
               startApplication.m_iPropSave = false;
               famDoc.SaveAs(fullName, opt);
               startApplication.m_iPropSave = true;
               return fullName;
 
           }
-          catch (Exception e)
+          catch (Exception)
           {
-              throw e;
+              startApplication.m_iPropSave = true;
+              throw;
 
           }
       }
@@ -1154,6 +1153,8 @@ namespace MelvoDex.Utility
           // is not disposed here.
           image.StreamSource = new MemoryStream(ms.ToArray());
           image.EndInit();
+          bm.Dispose();
+          ms.Dispose();
           return image;
       }
    }

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
+using MelvoDex.RevitUtil;
 using MelvoDex.Utility;
 using Xunit;
 using static MelvoDex.Tests.TestModel;
@@ -45,11 +48,57 @@ namespace MelvoDex.Tests
             Assert.Equal(Rounded(direction * 10), Rounded(orientation.EyePosition));
             // Square to the forward direction, in the vertical plane through it, pointing up.
             Assert.Equal(Rounded(new XYZ(-1, 1, 2).Normalize()), Rounded(orientation.UpDirection));
+            // Looking straight down, up runs along Y.
+            model.Run(() => view = CreationUtil.NewView3D(model.Doc, -XYZ.BasisZ));
+            Assert.Equal(new double[] { 0, 1, 0 }, Rounded(view.GetOrientation().UpDirection));
 
             // Without a 3D view type there is none to make.
             Document empty = new Application().NewProjectDocument("空项目");
             Assert.Equal(ElementId.InvalidElementId, SelectionUtil.GetView3dFamilyTypeId(empty));
             Assert.Null(CreationUtil.NewView3D(empty, direction));
+        }
+
+        [Fact]
+        public void DraftingViewsTakeTheNextFreeName()
+        {
+            var names = new List<string>();
+            model.Run(() =>
+            {
+                new ViewFamilyType(model.Doc, ViewFamily.Drafting, "绘图视图");
+                names.Add(ViewUtil.CreateViewDrafting(model.Doc).Name);
+                names.Add(ViewUtil.CreateViewDrafting(model.Doc).Name);
+            });
+
+            Assert.Equal(new[] { "MyViewDrafting", "MyViewDrafting1" }, names);
+        }
+
+        [Fact]
+        public void LinesMakeALoopOnlyWhenTheLastEndMeetsTheFirstStart()
+        {
+            Func<double, double, double, double, Curve> line = (x1, y1, x2, y2) => Line.CreateBound(new XYZ(x1, y1, 0), new XYZ(x2, y2, 0));
+            IList<Curve> rectangle = new List<Curve> { line(0, 0, 10, 0), line(10, 0, 10, 5), line(0, 5, 10, 5), line(0, 5, 0, 0) };
+
+            Assert.True(MathUtil.IsCurveLoopClosed(rectangle, out IList<Curve> loop));
+            Assert.False(MathUtil.IsCurveLoopClosed(rectangle.Take(3).ToList(), out loop));
+            // The closed loop makes one chain, each line turned to run on from the one before.
+            MathUtil.MakeCurveChain(rectangle, out IList<IList<Curve>> chains);
+            IList<Curve> chain = Assert.Single(chains);
+            Assert.All(Enumerable.Range(0, 4), i => Assert.True(chain[i].GetEndPoint(1).IsAlmostEqualTo(chain[(i + 1) % 4].GetEndPoint(0))));
+        }
+
+        [Fact]
+        public void CentroidAndMidpointKeepTheirFractions()
+        {
+            XYZ center = null;
+            double area = 0, length = 0;
+            Assert.Equal(0, MathUtil.PolyCentriod(new List<XYZ> { XYZ.Zero, XYZ.BasisX, XYZ.BasisY }, ref center, ref area, ref length));
+            Assert.Equal(Rounded(new XYZ(1 / 3.0, 1 / 3.0, 0)), Rounded(center));
+            Assert.Equal(new[] { 0.5, 2 + Math.Sqrt(2) }, new[] { area, length });
+
+            // A line whose end parameter is 1 but whose start is 0.2: the middle of 0.2..1.
+            Line bound = Line.CreateBound(XYZ.Zero, XYZ.BasisX);
+            bound.MakeBound(0.2, 1);
+            Assert.Equal(0.6, MathUtil.GetMidPoint(bound).X, 9);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.IO;
 using MelvoDex.General;
 using MelvoDex.Utility;
 using Xunit;
+using static MelvoDex.Tests.TestModel;
 
 namespace MelvoDex.Tests
 {
@@ -51,6 +52,11 @@ namespace MelvoDex.Tests
                 Assert.Equal("", IOUtil.GetDataFromTempFile(file, "视图", "未知"));
                 Assert.Equal("", IOUtil.GetDataFromTempFile(file, "剖面", "名称"));
                 Assert.Equal("", IOUtil.GetDataFromTempFile(file + ".none", "视图", "名称"));
+
+                // A file with another root is made anew as temp data, then written.
+                File.WriteAllText(file, "<配置数据 />");
+                Assert.Empty(Messages(() => IOUtil.WriteTempData(file, "视图", attributes, new Dictionary<string, string> { ["名称"] = "剖面" })));
+                Assert.Equal("剖面", IOUtil.GetDataFromTempFile(file, "视图", "名称"));
             }
             finally
             {

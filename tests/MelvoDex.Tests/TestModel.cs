@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -94,6 +96,25 @@ namespace MelvoDex.Tests
                 answer(form);
             };
             System.Windows.Forms.Application.Idle += handler;
+        }
+
+        /// <summary>Runs act, answering each message box it shows with OK; gives their texts.</summary>
+        public static List<string> Messages(Action act)
+        {
+            var texts = new List<string>();
+            EventHandler idle = (sender, e) =>
+            {
+                foreach (Form box in System.Windows.Forms.Application.OpenForms.Cast<Form>()
+                    .Where(f => f.Visible && f.GetType().Name == "MessageBoxForm" && f.DialogResult == DialogResult.None).ToList())
+                {
+                    texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                    box.DialogResult = DialogResult.OK;
+                }
+            };
+            System.Windows.Forms.Application.Idle += idle;
+            try { act(); }
+            finally { System.Windows.Forms.Application.Idle -= idle; }
+            return texts;
         }
 
         public static TControl Find<TControl>(Form form, string name) where TControl : Control => (TControl)form.Controls.Find(name, true).Single();

@@ -21,8 +21,8 @@ namespace MelvoDex.Tests
         {
             Assert.True(Util.bArchiFamily(Id(BuiltInCategory.OST_Walls)) && Util.bArchiFamily(-2000175));
             Assert.False(Util.bArchiFamily(Id(BuiltInCategory.OST_CableTray)));
-            Assert.True(Util.bStruFamily(Id(BuiltInCategory.OST_StructuralFraming)) && Util.bStruFamily(-2009030) && Util.bStruFamily(-2001327));
-            Assert.False(Util.bStruFamily(-2001354) || Util.bStruFamily(Id(BuiltInCategory.OST_Doors)));
+            Assert.True(Util.bStruFamily(Id(BuiltInCategory.OST_StructuralFraming)) && Util.bStruFamily(-2009030) && Util.bStruFamily(-2001354));
+            Assert.False(Util.bStruFamily(-2001327) || Util.bStruFamily(Id(BuiltInCategory.OST_Doors)));
             Assert.True(Util.bMechaFamily(Id(BuiltInCategory.OST_DuctFitting)));
             Assert.False(Util.bMechaFamily(Id(BuiltInCategory.OST_PipeFitting)));
             Assert.True(Util.bElectFamily(Id(BuiltInCategory.OST_CableTray)));
