@@ -30,6 +30,7 @@ namespace MelvoDex
     public partial class FamilyManUserCtrl : Page, IDockablePaneProvider
     {
         private const int Num = 10000; // 每页显示的数目
+        private Action<int> m_ShowPage; // 翻页时显示当前列表的某一页
         private RequestHandler m_Handler;
         private ExternalEvent m_ExEvent;
         private Document m_doc;
@@ -567,10 +568,11 @@ namespace MelvoDex
                 // 
                 // 将系统族分离开，放置国标相应位置
                 //
-                int iCate = 10000;
+                // Reset to 0 for each category, so AddFamilyNode records the category id.
+                int iCate = 0;
                 for (int i = 0; i < FamilyCategoryNameList.Count; ++i)
                 {
-                    iCate = 10000;
+                    iCate = 0;
                     PropertyNodeItem node_temp = new PropertyNodeItem() { DisplayName = FamilyCategoryNameList[i], Name = FamilyCategoryNameList[i], id = i, parentId = -1, IsExpanded = false };
                     AddFamilyNode(m_FamilysList, FamilyCategoryNameListflag[i], node_temp, i, ref iCate); // 这里无父节点
                     // 根据国际分类修改
@@ -634,12 +636,11 @@ namespace MelvoDex
                     PropertyNodeItem node = new PropertyNodeItem() { DisplayName = "其他", Name = "其他", id = -12, parentId = -121, IsExpanded = false };
                     lst.Add(node);
                 }
-                // Seeded with 1000 for the same reason. AddFamilyNode leaves a nonzero iCate
-                // unchanged.
-                int iCate = 1000;
+                // Reset to 0 for the same reason. AddFamilyNode leaves a nonzero iCate unchanged.
+                int iCate = 0;
                 for (int i = 0; i < FamilyCategoryNameList.Count; ++i)
                 {
-                    iCate = 1000;
+                    iCate = 0;
                     PropertyNodeItem node_temp = new PropertyNodeItem() { DisplayName = FamilyCategoryNameList[i], Name = FamilyCategoryNameList[i], id = i, parentId = -1, IsExpanded = false };
                     AddFamilyNode(m_FamilysList, FamilyCategoryNameListflag[i], node_temp, i, ref iCate); // 这里无父节点
                     // 根据国际分类修改
@@ -1218,6 +1219,7 @@ namespace MelvoDex
         /// <param name="number"></param>
         private void Binding(int number, int currentSize, List<ElementType> listFamilySym, List<Bitmap> listImage, List<string> listSymName, List<string> listTipName)
         {
+            m_ShowPage = page => Binding(number, page, listFamilySym, listImage, listSymName, listTipName);
             // Works out the page count with a ceiling division. Example: 25 items with number 10
             // gives 25/10+1 = 3 pages. With Num at 10000, one page is shown unless more than 10000
             // types are collected.
@@ -1235,10 +1237,9 @@ namespace MelvoDex
             tbkCurrentsize.Text = currentSize.ToString();
             // Page currentSize spans the half-open range [number*(currentSize-1),
             // number*currentSize). Example: page 2 of size 10 takes the first 20 and skips 10,
-            // leaving items 10 to 19. Only the image list is sliced here, and GetPictures pairs
-            // image i with entry i of the other lists.
-            listImage = listImage.Take(number * currentSize).Skip(number * (currentSize - 1)).ToList();
-            listbox1.DataContext = GetPictures(listFamilySym, listImage, listSymName, listTipName);
+            // leaving items 10 to 19. The items are sliced after GetPictures pairs image i with
+            // entry i of the other lists.
+            listbox1.DataContext = GetPictures(listFamilySym, listImage, listSymName, listTipName).Take(number * currentSize).Skip(number * (currentSize - 1));
             // 选择第一个
             listbox1.SelectedIndex = 0;
             MyData2 selectNode = listbox1.SelectedItem as MyData2;
@@ -1254,6 +1255,7 @@ namespace MelvoDex
         /// <param name="number"></param>
         private void Binding(int number, int currentSize, List<Bitmap> listImage, List<string> listFamilyName, List<string> listFamilyPath, List<string> listTipName)
         {
+            m_ShowPage = page => Binding(number, page, listImage, listFamilyName, listFamilyPath, listTipName);
             // This is the same paging as the type list, but it fills listbox2 and writes the same
             // page labels used by the project tab.
             int count = listImage.Count;
@@ -1268,8 +1270,7 @@ namespace MelvoDex
             }
             tbkTotal.Text = size.ToString();
             tbkCurrentsize.Text = currentSize.ToString();
-            listImage = listImage.Take(number * currentSize).Skip(number * (currentSize - 1)).ToList();
-            listbox2.DataContext = GetPictures(listImage, listFamilyName, listFamilyPath, listTipName);
+            listbox2.DataContext = GetPictures(listImage, listFamilyName, listFamilyPath, listTipName).Take(number * currentSize).Skip(number * (currentSize - 1));
         }
         /// <summary>
         /// 当前页面显示的族
@@ -1421,7 +1422,7 @@ namespace MelvoDex
             int currentSize = int.Parse(tbkCurrentsize.Text);
             if (currentSize > 1)
             {
-                Binding(Num, currentSize - 1);
+                m_ShowPage(currentSize - 1);
             }
         }
 
@@ -1431,7 +1432,7 @@ namespace MelvoDex
             int currentSize = int.Parse(tbkCurrentsize.Text);
             if (currentSize < count)
             {
-                Binding(Num, currentSize + 1);
+                m_ShowPage(currentSize + 1);
             }
         }
 
@@ -1442,7 +1443,7 @@ namespace MelvoDex
             int size = int.Parse(tbkTotal.Text);
             if (currentSize >= 1 && currentSize <= size)
             {
-                Binding(Num, currentSize);
+                m_ShowPage(currentSize);
             }
         }
 
@@ -1643,7 +1644,16 @@ namespace MelvoDex
                                 {
                                     Directory.CreateDirectory(path);
                                 }
-                                path = Util.saveFamilyToDisk(fDoc, f, path);
+                                try
+                                {
+                                    path = Util.saveFamilyToDisk(fDoc, f, path);
+                                }
+                                catch (Exception)
+                                {
+                                    // A failed save closes the family document too.
+                                    fDoc.Close(false);
+                                    throw;
+                                }
                                 if (path == "") return;
                             }
                             // The in-memory family document is closed without saving, and the file
@@ -2018,7 +2028,16 @@ namespace MelvoDex
                 // against folder names.
                 if (FamilyName.Contains(findStr))
                 {
-                    Bitmap bmp = ts.GetThumbNail(listAllRfaFile[i]);
+                    // A file whose thumbnail cannot be read is skipped, as in the folder tree.
+                    Bitmap bmp;
+                    try
+                    {
+                        bmp = ts.GetThumbNail(listAllRfaFile[i]);
+                    }
+                    catch (Exception)
+                    {
+                        continue;
+                    }
                     listImage.Add(bmp);
                     listSymName.Add(FamilyName);
                     listFamilyPath.Add(listAllRfaFile[i]);
@@ -2228,7 +2247,16 @@ namespace MelvoDex
             DirectoryInfo dir = info as DirectoryInfo;
             //不是目录  
             if (dir == null) return;
-            FileSystemInfo[] files = dir.GetFileSystemInfos();
+            FileSystemInfo[] files;
+            // A folder that cannot be listed is skipped, so a search still restores the cap.
+            try
+            {
+                files = dir.GetFileSystemInfos();
+            }
+            catch (Exception)
+            {
+                return;
+            }
             for (int i = 0; i < files.Length; i++)
             {
                 FileInfo file = files[i] as FileInfo;
@@ -2273,9 +2301,7 @@ namespace MelvoDex
             }
             catch
             {
-                string szIni = Util.GetIniFilePath();
-                string szAppPath = Convert.ToString(0);
-                Util.WriteIniData("FAMILY", "PATHNUM", szAppPath, szIni);
+                // A missing or unreadable folder gets no children; the saved library roots stay.
             }
 
         }
